@@ -12,7 +12,7 @@ namespace UnityEngine
 {
 	public class Object
 	{
-		public string name;
+		public string name { get; set; }
 
 		/// <summary>A new object named after the original, with its tag, at that pose.</summary>
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
@@ -58,16 +58,18 @@ namespace UnityEngine
 		public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
 		/// <summary>Calls the method of that name on each component, as Unity does.</summary>
-		public void SendMessage(string methodName, object value = null)
+		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			bool received = false;
 			foreach (var component in components.ToArray()) received |= Engine.Call(component, methodName, value);
-			if (!received) Debug.Log("SendMessage " + methodName + " has no receiver!");
+			if (!received && options == SendMessageOptions.RequireReceiver) Debug.Log("SendMessage " + methodName + " has no receiver!");
 		}
 
 		public static GameObject Find(string name) => Engine.scene.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		public static GameObject FindGameObjectWithTag(string tag) => Engine.scene.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
 	}
+
+	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
 	public class Component : Object
 	{
@@ -203,7 +205,7 @@ namespace UnityEngine
 		static float Wrap(float radians)
 		{
 			float degrees = MathF.Round(radians * Mathf.Rad2Deg, 4);
-			return degrees < 0 ? degrees + 360 : degrees;
+			return degrees + (degrees < 0 ? 360 : 0);
 		}
 	}
 
