@@ -642,11 +642,12 @@ public class UIManager: MonoBehaviour {
 	public IEnumerator resumeGame()
 	{
 		// Resuming runs at half speed for one second before the menu hides. WaitForSeconds is
-		// scaled, so this lasts two real seconds, and the time scale stays at 0.5 afterwards.
+		// scaled, so this lasts two real seconds; then the time scale is back to 1.
 		Time.timeScale = 0.5f;
 		yield return new WaitForSeconds(1f);
 		Debug.Log(" Pause Menu");
 		pauseMenuGameObject.SetActive(false);
+		Time.timeScale = 1;
 	}
 	
 	public void restartGame()

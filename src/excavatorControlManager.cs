@@ -199,9 +199,8 @@ public class excavatorControlManager : MonoBehaviour {
 		// not drift.
 		if(moveValue > 0.04 || moveValue < -0.04)
 		{
-				// Translate defaults to local space, so passing the world-space forward vector
-				// moves along it as if it were a local direction.
-				transform.Translate(transform.forward * moveValue * 180 * Time.deltaTime);
+				// Translate works in local space, so its own forward is Vector3.forward.
+				transform.Translate(Vector3.forward * moveValue * 180 * Time.deltaTime);
 		}
 		
 	  // With fullRotate false only the upper section swings. When it is true the whole vehicle
