@@ -42,13 +42,7 @@ public static class Program
 			case "send":
 				target.SendMessage(words[2], words.Length < 4 ? null : int.TryParse(words[3], out int whole) ? whole : words[3]);
 				break;
-			case "hold":
-				for (int frame = Mathf.RoundToInt(Number(words[3]) / 0.02f); frame > 0; frame--)
-				{
-					target.SendMessage(words[2]);
-					Engine.Frame();
-				}
-				break;
+			case "hold": Engine.Play(Number(words[3]), () => target.SendMessage(words[2])); break;
 			case "enter": target.SendMessage("OnTriggerEnter", other.GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver); break;
 			case "exit": target.SendMessage("OnTriggerExit", other.GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver); break;
 			case "hit":

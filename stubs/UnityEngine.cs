@@ -400,9 +400,14 @@ namespace UnityEngine
 
 		public static void Press(KeyCode key) => Input.keys.Add(key);
 		public static void Axis(string axisName, float value) => Input.axes[axisName] = value;
-		public static void Play(float seconds)
+		/// <summary>Plays seconds of frames, running beforeEachFrame (a held finger, say) before each.</summary>
+		public static void Play(float seconds, Action beforeEachFrame = null)
 		{
-			for (int frame = Mathf.RoundToInt(seconds / 0.02f); frame > 0; frame--) Frame();
+			for (int frame = Mathf.RoundToInt(seconds / 0.02f); frame > 0; frame--)
+			{
+				beforeEachFrame?.Invoke();
+				Frame();
+			}
 		}
 
 		public static void Frame()
