@@ -236,6 +236,7 @@ public class UIManager: MonoBehaviour {
 			if(pauseMenuGameObject.activeInHierarchy == false)
 			{
 			pauseMenuGameObject.SetActive(true);
+			Time.timeScale = 0;
 			}
 		
 		}

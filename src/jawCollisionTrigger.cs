@@ -72,7 +72,7 @@ public class jawCollisionTrigger : MonoBehaviour {
 		if(Input.GetKeyDown(KeyCode.T) && pipe != null)	
 		{
 			pipe.GetComponent<Collider>().gameObject.transform.parent = null;
-			pipe.gameObject.AddComponent<Rigidbody>();
+			pipe.gameObject.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
 		}
 
 		Vector3 fwd = transform.TransformDirection (Vector3.up);

@@ -187,7 +187,7 @@ public class JobTests : IDisposable
 		Run("wait 0.2");
 		Assert.Equal((1f, false), (Time.timeScale, Active("PauseMenu")));
 		Run("key Escape");
-		Assert.True(Active("PauseMenu"));
+		Assert.Equal((0f, true), (Time.timeScale, Active("PauseMenu")));
 		var hud = Get("HUD");
 		Run("send HUD restartGame");
 		Assert.NotSame(hud, Get("HUD"));
@@ -325,7 +325,7 @@ public class JobTests : IDisposable
 		Level(3);
 		Run("move Pipe 0 1 7.5", "wait 0.02", "key T");
 		Assert.Null(Pose("Pipe").parent);
-		Assert.Equal(2, Get("Pipe").GetComponents<Rigidbody>().Length);
+		Assert.Equal(RigidbodyConstraints.None, Get<Rigidbody>("Pipe").constraints);
 	}
 
 	[Fact]
