@@ -141,7 +141,7 @@ public class UIManager: MonoBehaviour {
 		{
 			mainCam.transform.position = internalCamPos.transform.position;
 			mainCam.transform.eulerAngles = internalCamPos.transform.eulerAngles;
-			mainCam.gameObject.transform.parent = internalCamPos.gameObject.transform;
+			mainCam.transform.parent = internalCamPos.transform;
 			
 			// The sliders are snapped to x = 0.17 first, so the start positions recorded next are
 			// the reset positions rather than whatever the scene placed.
@@ -282,12 +282,12 @@ public class UIManager: MonoBehaviour {
 			// Pads single digits to two, so 7 seconds shows as "07".
 			if(Mathf.RoundToInt(gameTimer) <= 9)
 			{
-			secondsText.GetComponent<tk2dTextMesh>().text =  "0" + Mathf.RoundToInt(gameTimer).ToString();
+			secondsText.text =  "0" + Mathf.RoundToInt(gameTimer).ToString();
 			secondsText.Commit();
 			}
 			else
 			{
-			secondsText.GetComponent<tk2dTextMesh>().text =  Mathf.RoundToInt(gameTimer).ToString();
+			secondsText.text =  Mathf.RoundToInt(gameTimer).ToString();
 			secondsText.Commit();
 			}
 		}
@@ -334,7 +334,7 @@ public class UIManager: MonoBehaviour {
 	else
 		{
 			wheelsLocked = true;
-			wheelsLockedSprite.color = Color.white;;
+			wheelsLockedSprite.color = Color.white;
 			player.SendMessage("lockWheels");
 		}	
 	}
@@ -460,7 +460,7 @@ public class UIManager: MonoBehaviour {
 			player.GetComponent<excavatorControlManager>().audioSrc[1].enabled = true;
 			updateMovement = true;
 			
-			if (rotateCam.gameObject.activeInHierarchy == true)
+			if (rotateCam.activeInHierarchy == true)
 			{
 				rotateCam.SendMessage("deactivate");
 			}
@@ -475,7 +475,7 @@ public class UIManager: MonoBehaviour {
 		// the signs used inside excavatorControlManager.
 		player.GetComponent<excavatorControlManager>().updateJoint1(-newJoint);
 		
-		if (rotateCam.gameObject.activeInHierarchy == true)
+		if (rotateCam.activeInHierarchy == true)
 			{
 				rotateCam.SendMessage("deactivate");
 			}
@@ -489,7 +489,7 @@ public class UIManager: MonoBehaviour {
 		
 		player.GetComponent<excavatorControlManager>().updateJoint2(newJoint);
 		
-		if (rotateCam.gameObject.activeInHierarchy == true)
+		if (rotateCam.activeInHierarchy == true)
 			{
 				rotateCam.SendMessage("deactivate");
 			}
@@ -503,7 +503,7 @@ public class UIManager: MonoBehaviour {
 		
 		player.GetComponent<excavatorControlManager>().updateJoint3(newJoint);
 		
-		if (rotateCam.gameObject.activeInHierarchy == true)
+		if (rotateCam.activeInHierarchy == true)
 			{
 				rotateCam.SendMessage("deactivate");
 			}
@@ -536,7 +536,7 @@ public class UIManager: MonoBehaviour {
 			rotateCam.SendMessage("activate");
 		}
 			
-			leftJoystickGUI.GetComponent<tk2dSprite>().SetSprite("0");
+			leftJoystickGUI.SetSprite("0");
 	}
 	
 	public void ResetRightTouchJoystick()
@@ -557,7 +557,7 @@ public class UIManager: MonoBehaviour {
 			
 		// 0.17 is the slider's rest x, the same range used for the left stick clamp.
 		float tempOffset = 0.1700f;
-		sliderGUI[0].GetComponent<tk2dSprite>().SetSprite("lever_0");
+		sliderGUI[0].SetSprite("lever_0");
 			JoystickSlider1.transform.localPosition = new Vector3(tempOffset,JoystickSlider1.transform.localPosition.y, JoystickSlider1.transform.localPosition.z);
 			
 			Vector3 tempLevelJoints1Angle = levelJoint1.transform.eulerAngles;
@@ -578,7 +578,7 @@ public class UIManager: MonoBehaviour {
 		}
 		
 		float tempOffset = 0.1700f;
-		sliderGUI[1].GetComponent<tk2dSprite>().SetSprite("lever_0");
+		sliderGUI[1].SetSprite("lever_0");
 		JoystickSlider2.transform.localPosition = new Vector3(tempOffset,JoystickSlider2.transform.localPosition.y, JoystickSlider2.transform.localPosition.z);
 		
 		Vector3 tempLevelJoints2Angle = levelJoint2.transform.eulerAngles;
@@ -597,7 +597,7 @@ public class UIManager: MonoBehaviour {
 		}
 		
 		float tempOffset = 0.1700f;
-		sliderGUI[2].GetComponent<tk2dSprite>().SetSprite("lever_0");
+		sliderGUI[2].SetSprite("lever_0");
 		JoystickSlider3.transform.localPosition = new Vector3(tempOffset ,JoystickSlider3.transform.localPosition.y, JoystickSlider3.transform.localPosition.z);
 		
 		Vector3 tempLevelJoints3Angle = levelJoint3.transform.eulerAngles;
@@ -615,7 +615,7 @@ public class UIManager: MonoBehaviour {
 		{
 			mainCam.transform.position = externalCamPos.transform.position;
 			mainCam.transform.eulerAngles = externalCamPos.transform.eulerAngles;
-			mainCam.gameObject.transform.parent = externalCamPos.gameObject.transform;
+			mainCam.transform.parent = externalCamPos.transform;
 			camSwitchCount += 1;
 			
 			driverView.SetActive(false);
@@ -624,7 +624,7 @@ public class UIManager: MonoBehaviour {
 		{
 			mainCam.transform.position = internalCamPos.transform.position;
 			mainCam.transform.eulerAngles = internalCamPos.transform.eulerAngles;
-			mainCam.gameObject.transform.parent = internalCamPos.gameObject.transform;
+			mainCam.transform.parent = internalCamPos.transform;
 			camSwitchCount = 0;
 			
 			driverView.SetActive(true);
