@@ -71,16 +71,16 @@ public class jawCollisionTrigger : MonoBehaviour {
 
 		if(Input.GetKeyDown(KeyCode.T) && pipe != null)	
 		{
-			pipe.GetComponent<Collider>().gameObject.transform.parent = null;
-			pipe.gameObject.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
+			pipe.transform.parent = null;
+			pipe.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
 		}
 
-		Vector3 fwd = transform.TransformDirection (Vector3.up);
-		Debug.DrawRay(transform.position, -fwd*2f,Color.green); 
+		Vector3 up = transform.TransformDirection (Vector3.up);
+		Debug.DrawRay(transform.position, -up*2f,Color.green); 
 		RaycastHit hit;
 		
 
-		if (Physics.Raycast (transform.position, -fwd, out hit, 2f)) {				
+		if (Physics.Raycast (transform.position, -up, out hit, 2f)) {				
 
 				// pipeRelease blocks a second grab until tripperPipe clears it. Frozen and
 				// parented, the pipe follows the jaw.
@@ -89,7 +89,7 @@ public class jawCollisionTrigger : MonoBehaviour {
 
 				pipe = hit.collider.gameObject;
 				pipe.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeAll;
-				pipe.GetComponent<Collider>().gameObject.transform.parent = this.transform;
+				pipe.transform.parent = this.transform;
 				pipeRelease = true;	
 
 				}
@@ -133,8 +133,8 @@ public class jawCollisionTrigger : MonoBehaviour {
 void tripperPipe()
 {
 	if(pipe!=null){
-	pipe.GetComponent<Collider>().gameObject.transform.parent = null;
-	pipe.gameObject.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
+	pipe.transform.parent = null;
+	pipe.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
 	pipe = null;
 	pipeRelease = false;
 		}
