@@ -72,9 +72,9 @@ public class excavatorControlManager : MonoBehaviour {
 	/// 2 empties the bucket, spawning falling sand only if the bucket was visibly full. Any other
 	/// value fills it.
 	/// </summary>
-	public void activateSand(int other)
+	public void activateSand(int mode)
 	{
-	if(other == 2)
+	if(mode == 2)
 	{
 		if(sandQuad.activeSelf == true)
 		{
@@ -98,11 +98,11 @@ public class excavatorControlManager : MonoBehaviour {
 	{
 	}
 	
-	public void clampInput(string other)
+	public void clampInput(string position)
 	{
 		
 		collisionInputClamp = true;
-		hitPosition = other;
+		hitPosition = position;
 	}
 	
 	public void freeInput()
@@ -216,7 +216,7 @@ public class excavatorControlManager : MonoBehaviour {
 	  {
 		  if(turnValue > 0.02 || turnValue < -0.02 )
 		  {
-			this.gameObject.transform.RotateAround(rotatePoint.transform.position, Vector3.up, turnValue * 100 * Time.deltaTime); 
+			transform.RotateAround(rotatePoint.transform.position, Vector3.up, turnValue * 100 * Time.deltaTime); 
 		  }
 	  }
 	}
