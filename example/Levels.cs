@@ -25,8 +25,6 @@ public static class Levels
 		excavator.AddComponent<Rigidbody>();
 		Box(excavator, 3, 2, 4);
 		var control = excavator.AddComponent<excavatorControlManager>();
-		control.turnSpeed = 100;
-		control.moveSpeed = 180;
 		control.wheel = Make("Wheel", parent: excavator);
 		control.wheel.AddComponent<Renderer>();
 		control.rotatePoint = Make("RotatePoint", parent: excavator);
